@@ -8,7 +8,10 @@ using Xunit;
 
 namespace velrara.datacapture.tests
 {
-    /// <summary>Runs the process as the device until disposed; show forms before creating it.</summary>
+    /// <summary>
+    /// Runs the process as the device until disposed; show forms, with some text in a text box,
+    /// before creating it, so that Mono's Windows Forms keeps its X11 driver and text renderer.
+    /// </summary>
     sealed class OnDevice : IDisposable
     {
         public OnDevice()
