@@ -12,7 +12,7 @@ namespace velrara.pdc
 
         /// <summary>
         /// Makes this process report Windows CE (true) or its own platform again (false). Under
-        /// Mono, Environment keeps the value in its private static field "os". Load Windows Forms
+        /// Mono, Environment keeps the value in its private static field "os". Load Windows Forms,
         /// show forms and draw some text before switching on.
         /// </summary>
         public static void RunAsDevice(bool on)
