@@ -32,7 +32,7 @@ namespace velrara.datacapture {
             }
 
             string checkedValue = null;
-            if (node.Attributes.GetNamedItem("strChecked") != null) {
+            if (node.Attributes != null && node.Attributes.GetNamedItem("strChecked") != null) {
                 checkedValue = node.Attributes.GetNamedItem("strChecked").Value;
             }
             // A missing strChecked attribute counts as checked; only the exact text "False"

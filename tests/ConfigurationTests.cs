@@ -36,7 +36,7 @@ namespace velrara.datacapture.tests
         public void ASavedConfigurationIsWrittenToTheDevice()
         {
             const string cfg = "<ROOT><PARAM strId=\"1\" strValueNum=\"1500\" />"
-                + "<FOLDER strName=\"IMAGER\"><FOLDER><PARAM strId=\"101\" strValueNum=\"0\" strChecked=\"True\" /></FOLDER>"
+                + "<FOLDER strName=\"IMAGER\"><!-- imager --><FOLDER><PARAM strId=\"101\" strValueNum=\"0\" strChecked=\"True\" /></FOLDER>"
                 + "<PARAM strId=\"100\" strValueNum=\"2\" /><PARAM strId=\"200\" strParType=\"STRING\" strValue=\"&gt;\" /></FOLDER>"
                 + "<PARAM strId=\"2\" strValueNum=\"7\" strChecked=\"False\" /></ROOT>";
             using (new OnDevice()) {
