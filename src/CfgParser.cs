@@ -26,7 +26,7 @@ namespace velrara.datacapture {
             if (node.Name.Equals("FOLDER") || node.Name.Equals("ROOT")) {
                 for (int i = 0; i < node.ChildNodes.Count; ++i) {
                     XmlNode innernode = node.ChildNodes[i];
-                    (this).Parse(innernode, applyTo);
+                    this.Parse(innernode, applyTo);
                 }
                 return;
             }
@@ -68,7 +68,7 @@ namespace velrara.datacapture {
                     // A parameter whose value attribute for its type is missing stops the whole
                     // parse; parameters already applied before it stay applied and FinishParsing
                     // is not called.
-                    if (((typeIsString && paramValueStr == null)) || (!typeIsString && paramValueNum == null)) {
+                    if ((typeIsString && paramValueStr == null) || (!typeIsString && paramValueNum == null)) {
                         throw new System.Exception("Assertion: value cannot be null");
                     }
                     applyTo.SetParameter(paramId, paramValueStr, paramValueNum, typeIsString);
