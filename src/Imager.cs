@@ -20,7 +20,7 @@ namespace velrara.datacapture
         private bool enable_decoding = false;
 
 
-        private ImageType imgType = velrara.datacapture.Imager.ImageType.BMP;
+        private ImageType imgType = ImageType.BMP;
 
         // windows form control
         private Control control = null;
@@ -199,7 +199,7 @@ namespace velrara.datacapture
                 init();
                 control = value;
                 if (myDesignMode == false) {
-                    ((DLIMAGER)scanner).CaptureWindow = (Control) value;
+                    ((DLIMAGER)scanner).CaptureWindow = value;
                 }                
             }
         }
