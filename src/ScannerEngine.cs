@@ -289,18 +289,16 @@ namespace velrara.datacapture
                     }else {
                         // The editor assembly is read from an embedded resource into memory and
                         // loaded from the bytes via reflection.
-                        Stream st = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(
+                        Stream st = Assembly.GetExecutingAssembly().GetManifestResourceStream(
                             "velrara.datacapture.ScanConfig.dll"); 
                         int len = (int)st.Length;
                         byte[] b = new byte[len];
                         st.Read(b, 0, len);
                         st.Close();
                                     
-                        System.Type asstype = System.Type.GetType("System.Reflection.Assembly");
-                        object thisobj = new byte[0];
-                        System.Reflection.MethodInfo minfo = asstype.GetMethod("Load",
-                                    new System.Type[1] {thisobj.GetType()});
-                        loadedAssembly = (System.Reflection.Assembly)minfo.Invoke(null, new object[] {b});
+                        MethodInfo minfo = typeof(Assembly).GetMethod("Load",
+                                    new System.Type[1] {typeof(byte[])});
+                        loadedAssembly = (Assembly)minfo.Invoke(null, new object[] {b});
                     }
                     
                     if (loadedAssembly != null) {
