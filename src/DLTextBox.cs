@@ -12,15 +12,15 @@ namespace velrara.datacapture
         #region fields
         private ScannerEngine scanengine;
         private Control nextcontrolfocus;
-        bool autoemptynetfocusedcontrol = false;
+        bool autoemptynextfocusedcontrol = false;
 
-        ScannerEngine.LaserEventHandler lea;
+        ScannerEngine.LaserEventHandler goodreadhandler;
         #endregion
 
         #region constructor
         public DLTextBox()
         {
-            lea = new ScannerEngine.LaserEventHandler(scanengine_LaserEvent);
+            goodreadhandler = new ScannerEngine.LaserEventHandler(scanengine_LaserEvent);
         }
         #endregion
 
@@ -39,12 +39,12 @@ namespace velrara.datacapture
                 // box.
                 if (scanengine != null)
                 {
-                    scanengine.GoodReadEvent -= lea;
+                    scanengine.GoodReadEvent -= goodreadhandler;
                 }
                 scanengine = value;
                 if (value != null)
                 {
-                    scanengine.GoodReadEvent += lea;
+                    scanengine.GoodReadEvent += goodreadhandler;
                 }
             }
         }
@@ -65,11 +65,11 @@ namespace velrara.datacapture
         {
             get
             {
-                return autoemptynetfocusedcontrol;
+                return autoemptynextfocusedcontrol;
             }
             set
             {
-                autoemptynetfocusedcontrol = value;
+                autoemptynextfocusedcontrol = value;
             }
         }
         #endregion
@@ -85,7 +85,7 @@ namespace velrara.datacapture
             if (nextcontrolfocus != null)
             {
                 nextcontrolfocus.Focus();
-                if (autoemptynetfocusedcontrol == true)
+                if (autoemptynextfocusedcontrol == true)
                 {
                     nextcontrolfocus.Text = "";
                 }
